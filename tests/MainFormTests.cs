@@ -84,7 +84,7 @@ namespace Dorvitec.Sms.QueueSendServiceConfig.Tests
             new OptionsSettings().InstallServiceDisplayName = "短信服务";
 
             Assert.Equal("执行启动服务[短信服务]完毕。", Click("btnStart"));
-            WaitUntil(() => File.Exists("net.log"));
+            WaitUntil(() => File.Exists("net.log") && File.ReadAllLines("net.log").Length > 0);
             Assert.Equal(new[] { "NET START DorvitecSmsQueueSendService" }, File.ReadAllLines("net.log"));
         }
 
@@ -94,7 +94,7 @@ namespace Dorvitec.Sms.QueueSendServiceConfig.Tests
             File.WriteAllLines("services.txt", new[] { Configure.ServiceName });
 
             Assert.Equal("执行停止服务[DorvitecSmsQueueSendService]完毕。", Click("btnStop"));
-            WaitUntil(() => File.Exists("net.log"));
+            WaitUntil(() => File.Exists("net.log") && File.ReadAllLines("net.log").Length > 0);
             Assert.Equal(new[] { "NET STOP DorvitecSmsQueueSendService" }, File.ReadAllLines("net.log"));
         }
 
