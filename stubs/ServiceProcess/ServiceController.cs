@@ -18,8 +18,8 @@ namespace System.ServiceProcess
         {
             if (!File.Exists("services.txt"))
                 return new ServiceController[0];
-            return File.ReadAllLines("services.txt").Where(line => line.Trim().Length > 0)
-                .Select(line => new ServiceController(line.Trim())).ToArray();
+            return File.ReadAllLines("services.txt").Select(line => line.Trim()).Where(name => name.Length > 0)
+                .Select(name => new ServiceController(name)).ToArray();
         }
     }
 }
