@@ -40,7 +40,7 @@ namespace Dorvitec.Sms.QueueSendServiceConfig
                 startInfo.WindowStyle = System.Diagnostics.ProcessWindowStyle.Hidden;
                 // Process.Start returns without waiting, so the message below only means the
                 // command was launched, not that installation succeeded.
-                System.Diagnostics.Process.Start(startInfo);
+                System.Diagnostics.Process.Start(startInfo)?.Dispose();
                 MessageBox.Show(string.Format("执行安装服务[{0}]完毕", Configure.ConfigData.InstallServiceName), "提示信息");
             }
             catch (System.Exception ex)
@@ -77,7 +77,7 @@ namespace Dorvitec.Sms.QueueSendServiceConfig
                 // The /u switch makes InstallUtil uninstall the same executable that install uses.
                 System.Diagnostics.ProcessStartInfo startInfo = new System.Diagnostics.ProcessStartInfo("InstallUtil", "/u Dorvitec.Sms.QueueSendService.exe");
                 startInfo.WindowStyle = System.Diagnostics.ProcessWindowStyle.Hidden;
-                System.Diagnostics.Process.Start(startInfo);
+                System.Diagnostics.Process.Start(startInfo)?.Dispose();
                 MessageBox.Show(string.Format("执行卸载服务[{0}]完毕。", Configure.ConfigData.InstallServiceName), "提示信息");
             }
             catch (System.Exception ex)
@@ -110,7 +110,7 @@ namespace Dorvitec.Sms.QueueSendServiceConfig
                 // START.
                 System.Diagnostics.ProcessStartInfo startInfo = new System.Diagnostics.ProcessStartInfo("NET", "START \"" + Configure.ConfigData.InstallServiceName.Replace("\"", "") + "\"");
                 startInfo.WindowStyle = System.Diagnostics.ProcessWindowStyle.Hidden;
-                System.Diagnostics.Process.Start(startInfo);
+                System.Diagnostics.Process.Start(startInfo)?.Dispose();
                 // The check and the command use the service name, but this message shows the
                 // display name.
                 MessageBox.Show(string.Format("执行启动服务[{0}]完毕。", Configure.ConfigData.InstallServiceDisplayName), "提示信息");
@@ -146,7 +146,7 @@ namespace Dorvitec.Sms.QueueSendServiceConfig
                 // STOP.
                 System.Diagnostics.ProcessStartInfo startInfo = new System.Diagnostics.ProcessStartInfo("NET", "STOP \"" + Configure.ConfigData.InstallServiceName.Replace("\"", "") + "\"");
                 startInfo.WindowStyle = System.Diagnostics.ProcessWindowStyle.Hidden;
-                System.Diagnostics.Process.Start(startInfo);
+                System.Diagnostics.Process.Start(startInfo)?.Dispose();
                 MessageBox.Show(string.Format("执行停止服务[{0}]完毕。", Configure.ConfigData.InstallServiceDisplayName), "提示信息");
             }
             catch (System.Exception ex)
