@@ -34,10 +34,9 @@ namespace Dorvitec.Sms.QueueSendServiceConfig
             get
             {
                 string s =Utils.GetConfigString("InstallServiceDisplayName");
-                // An empty or missing entry falls back to the same name as the constant
-                // Configure.ServiceName.
+                // An empty or missing entry falls back to Configure.ServiceName.
                 if (string.IsNullOrEmpty(s))
-                    return "DorvitecSmsQueueSendService";
+                    return Configure.ServiceName;
                 return s;
             }
         }
@@ -47,10 +46,9 @@ namespace Dorvitec.Sms.QueueSendServiceConfig
             get
             {
                 string s = Utils.GetConfigString("InstallServiceName");
-                // An empty or missing entry falls back to the same name as the constant
-                // Configure.ServiceName.
+                // An empty or missing entry falls back to Configure.ServiceName.
                 if (string.IsNullOrEmpty(s))
-                    return "DorvitecSmsQueueSendService";
+                    return Configure.ServiceName;
                 return s;
             }
         }
