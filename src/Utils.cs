@@ -38,8 +38,7 @@ namespace Dorvitec.Sms.QueueSendServiceConfig
         public static long WriteProfileString(String section, String key, String val)
         {
             // Writes to the same file that GetProfileString reads.
-            long l =WritePrivateProfileString(section, key, val, string.Format(@"{0}\{1}.ini", Configure.GetBaseDirectory(), Configure.ServiceName));
-            return l;
+            return WritePrivateProfileString(section, key, val, string.Format(@"{0}\{1}.ini", Configure.GetBaseDirectory(), Configure.ServiceName));
         }
 
         public static long WriteConfigString(string key, string val)
