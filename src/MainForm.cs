@@ -26,9 +26,9 @@ namespace Dorvitec.Sms.QueueSendServiceConfig
 
                 // The match is exact and case-sensitive against the configured name, so a service
                 // whose name differs only in case counts as absent.
-                foreach (ServiceController controller1 in services)
+                foreach (ServiceController controller in services)
                 {
-                    if (controller1.ServiceName == Configure.ConfigData.InstallServiceName)
+                    if (controller.ServiceName == Configure.ConfigData.InstallServiceName)
                     {
                         MessageBox.Show(string.Format("服务[{0}]已经存在。", Configure.ConfigData.InstallServiceName), "提示信息");
                         return;
@@ -56,19 +56,19 @@ namespace Dorvitec.Sms.QueueSendServiceConfig
             try
             {
 
-                bool file_exist = false;
+                bool serviceExists = false;
 
                 ServiceController[] services = ServiceController.GetServices();
 
-                foreach (ServiceController controller1 in services)
+                foreach (ServiceController controller in services)
                 {
-                    if (controller1.ServiceName == Configure.ConfigData.InstallServiceName)
+                    if (controller.ServiceName == Configure.ConfigData.InstallServiceName)
                     {
-                        file_exist = true;
+                        serviceExists = true;
                         break;
                     }
                 }
-                if (!file_exist)
+                if (!serviceExists)
                 {
                     MessageBox.Show(string.Format("服务[{0}]不存在。", Configure.ConfigData.InstallServiceName), "提示信息");
                     return;
@@ -90,18 +90,18 @@ namespace Dorvitec.Sms.QueueSendServiceConfig
         {
             try
             {
-                bool file_exist = false;
+                bool serviceExists = false;
                 ServiceController[] services = ServiceController.GetServices();
 
-                foreach (ServiceController controller1 in services)
+                foreach (ServiceController controller in services)
                 {
-                    if (controller1.ServiceName == Configure.ConfigData.InstallServiceName)
+                    if (controller.ServiceName == Configure.ConfigData.InstallServiceName)
                     {
-                        file_exist = true;
+                        serviceExists = true;
                         break;
                     }
                 }
-                if (!file_exist)
+                if (!serviceExists)
                 {
                     MessageBox.Show(string.Format("服务[{0}]不存在。", Configure.ConfigData.InstallServiceName), "提示信息");
                     return;
@@ -125,18 +125,18 @@ namespace Dorvitec.Sms.QueueSendServiceConfig
         {
             try
             {
-                bool file_exist = false;
+                bool serviceExists = false;
                 ServiceController[] services = ServiceController.GetServices();
 
-                foreach (ServiceController controller1 in services)
+                foreach (ServiceController controller in services)
                 {
-                    if (controller1.ServiceName == Configure.ConfigData.InstallServiceName)
+                    if (controller.ServiceName == Configure.ConfigData.InstallServiceName)
                     {
-                        file_exist = true;
+                        serviceExists = true;
                         break;
                     }
                 }
-                if (!file_exist)
+                if (!serviceExists)
                 {
                     MessageBox.Show(string.Format("服务[{0}]不存在。", Configure.ConfigData.InstallServiceName), "提示信息");
                     return;
